@@ -19,13 +19,13 @@ public static class Program
             int frames = 1;
             switch (words.FirstOrDefault())
             {
-                case null: frames = 0; break;
                 case "start": s_UI.OnStartGame(); break;
                 case "close": s_UI.HideBottle(); break;
                 case "restart": s_UI.OnRestart(); break;
                 case "wait": frames = int.Parse(words[1]); break;
                 case "click": Input.buttonDown = 0; Point(words); break;
                 case "key": Enum.TryParse(words[1], out Input.keyDown); Point(words[1..]); break;
+                default: frames = 0; break;
             }
             for (int i = 0; i < frames; i++)
             {
