@@ -42,19 +42,20 @@ public static class Program
 
     static void Point(string[] words) => Input.mousePosition = new Vector3(int.Parse(words[1]), int.Parse(words[2]), 0);
 
-    static GameObject Make(string name, float x = 0, float y = 0, bool active = true, float radius = 0)
+    static GameObject Make(string name, float x = 0, float y = 0, bool active = true)
     {
         var gameObject = new GameObject(name);
         gameObject.transform.position = new Vector3(x, y, 0);
         gameObject.SetActive(active);
-        if (radius > 0)
-        {
-            gameObject.AddComponent<Collider2D>().radius = radius;
-        }
         return gameObject;
     }
 
-    static T Solid<T>(string name, float x, float y, float radius = 0.5f) where T : Component, new() => Make(name, x, y, radius: radius).AddComponent<T>();
+    static T Solid<T>(string name, float x, float y, float radius = 0.5f) where T : Component, new()
+    {
+        var gameObject = Make(name, x, y);
+        gameObject.AddComponent<Collider2D>().radius = radius;
+        return gameObject.AddComponent<T>();
+    }
 
     static AudioSource Sound(string name) => Make(name).AddComponent<AudioSource>();
 
