@@ -132,7 +132,7 @@ public class Rigidbody2D : Component
 public class Collider2D : Component
 {
     public float radius = 0.5f;
-    internal bool Touches(Collider2D other) => ((Vector2)transform.position - (Vector2)other.transform.position).magnitude < radius + other.radius;
+    internal float DistanceTo(Vector2 point) => (point - (Vector2)transform.position).magnitude;
 }
 
 public class Collision2D
@@ -149,7 +149,7 @@ public class Camera : Component
 public static class Physics2D
 {
     public static Collider2D OverlapPoint(Vector2 point, int layerMask) =>
-        Player.Of<Collider2D>().FirstOrDefault(c => (layerMask >> c.gameObject.layer & 1) == 1 && (point - (Vector2)c.transform.position).magnitude <= c.radius);
+        Player.Of<Collider2D>().FirstOrDefault(c => (layerMask >> c.gameObject.layer & 1) == 1 && c.DistanceTo(point) <= c.radius);
 }
 
 public static class LayerMask
@@ -203,8 +203,11 @@ public struct Vector2
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
     public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
     public static Vector2 ClampMagnitude(Vector2 vector, float maxLength) => vector.magnitude > maxLength ? vector * (maxLength / vector.magnitude) : vector;
-    public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta) =>
-        (target - current).magnitude <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / (target - current).magnitude);
+    public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
+    {
+        Vector2 toTarget = target - current;
+        return toTarget.magnitude <= maxDistanceDelta ? target : current + toTarget * (maxDistanceDelta / toTarget.magnitude);
+    }
     public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
     public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
 }
@@ -256,7 +259,7 @@ public static class Player
             body.position += body.velocity * Time.deltaTime;
         }
         var colliders = Of<Collider2D>().ToArray();
-        var touching = colliders.SelectMany(a => colliders.Where(b => b != a && a.Touches(b)).Select(b => (a, b))).ToHashSet();
+        var touching = colliders.SelectMany(a => colliders.Where(b => b != a && a.DistanceTo(b.transform.position) < a.radius + b.radius).Select(b => (a, b))).ToHashSet();
         foreach (var (a, b) in touching.Except(s_Touching))
         {
             a.gameObject.Send("OnCollisionEnter2D", new Collision2D { collider = b });
