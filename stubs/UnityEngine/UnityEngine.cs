@@ -177,8 +177,8 @@ public static class Random
 
 public static class Mathf
 {
-    public const float PI = (float)Math.PI, Rad2Deg = 180 / PI;
-    public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+    public const float PI = MathF.PI, Rad2Deg = 180 / PI;
+    public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float InverseLerp(float a, float b, float value) => Math.Clamp((value - a) / (b - a), 0f, 1f);
 }
 
@@ -197,7 +197,7 @@ public struct Vector2
     public float x, y;
     public Vector2(float x, float y) => (this.x, this.y) = (x, y);
     public static Vector2 zero => new(0, 0);
-    public float magnitude => (float)Math.Sqrt(x * x + y * y);
+    public float magnitude => MathF.Sqrt(x * x + y * y);
     public void Normalize() => this = magnitude > 1e-5f ? this * (1 / magnitude) : zero;
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
